@@ -289,8 +289,7 @@ public class WriteToFile : MonoBehaviour
 
     public void PrisonFight()
     {
-        // Only strength exactly 100 avoids the fight.
-        if (noah.strength == 100) // strength full, protected you from harm 
+        if (noah.strength >= 100) // strength full, protected you from harm 
         {
             Debug.Log("Others wanted to pick a fight but were scared away by your strength!");
             logTxt.text += "\n一群狼一样的生物接近了你的庇护所，但你的武力太强了，它们似乎被你的眼神吓到，选择退避三舍！";
@@ -517,16 +516,20 @@ public class WriteToFile : MonoBehaviour
             }
         }
         if (hp > 0 && hp < 10){
+            noah.hp += hp;
             logTxt.text += "\n小申从森林里取得了一些果子。生命值+" + hp;
         }
         else if (hp >= 10) {
+            noah.hp += hp;
             noah.mood += 10;
             logTxt.text += "\n小申抓住了一只野兔！回庇护所去可以煮了吃。生命值+" + hp + "，心情+10";
         }
         if (strength >= 5){
+            noah.progress += strength;
             logTxt.text += "\n路上小申捡到了大枝杈，正好可以作为木筏的材料！造船进度+" + strength;
         }
         else if (strength > 0){
+            noah.eq += strength;
             logTxt.text += "\n小申捡到了一些干燥的树枝木材，可以用来生火或者作火把。庇护所进度+" + strength;
         }
     }
@@ -568,7 +571,7 @@ public class WriteToFile : MonoBehaviour
                 noah.progress += 100;
             }
             else {
-                logTxt.text += "\n小申意识到了那好像是船。他努力蹦跳挥手，可是那艘船调转方向远去，逐渐缩小……\n好不容易看到的希望就这样错失了，小申痛哭一晚，心情-10。";
+                logTxt.text += "\n小申意识到了那好像是船。他努力蹦跳挥手，可是那艘船调转方向远去，逐渐缩小……\n好不容易看到的希望就这样错失了，小申痛哭一晚，心情-30。";
                 noah.mood -= 30;
             }
         }
