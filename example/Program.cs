@@ -23,8 +23,8 @@ Dictionary<string, Action> buttons = new Dictionary<string, Action>
 };
 Scene.Frame(game);
 string command;
-while ((command = Console.ReadLine()) != null && command.Trim() != "quit"){
-    if (buttons.TryGetValue(command.Trim(), out Action button)){
+while ((command = Console.ReadLine()?.Trim()) != null && command != "quit"){
+    if (buttons.TryGetValue(command, out Action button)){
         button();
     }
     else{
