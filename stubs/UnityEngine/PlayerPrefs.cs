@@ -30,9 +30,11 @@ namespace UnityEngine
         public static void SetFloat(string key, float value) => Set(key, value);
         public static void SetString(string key, string value) => Set(key, value);
 
+        static T Get<T>(string key, T missing) => Read().TryGetValue(key, out JsonElement value) ? value.Deserialize<T>() : missing;
+
         // a missing key gives 0, 0 and "", as in Unity
-        public static int GetInt(string key) => Read().TryGetValue(key, out JsonElement value) ? value.GetInt32() : 0;
-        public static float GetFloat(string key) => Read().TryGetValue(key, out JsonElement value) ? value.GetSingle() : 0;
-        public static string GetString(string key) => Read().TryGetValue(key, out JsonElement value) ? value.GetString() : "";
+        public static int GetInt(string key) => Get(key, 0);
+        public static float GetFloat(string key) => Get(key, 0f);
+        public static string GetString(string key) => Get(key, "");
     }
 }
