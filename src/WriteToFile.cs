@@ -59,17 +59,17 @@ public class WriteToFile : MonoBehaviour
                 backStory.SetActive(false); // no more intro
                 activeItems.Clear();
                 activeItemsName.Clear();
-                // allItems is filled only on this path, so GetActiveItems below can match saved
-                // names against it. Restart, when called from the first-run branch, loops over
-                // whatever allItems already holds.
+                // allItems is filled here, so GetActiveItems below can match saved names against it.
                 LoadAllItems(); // load all Items to Arraylist<Items>
                 GetData(); // retrieve data from PlayerPref
                 RecoverSkipChance(); // recover skip daychances
+                CheckStatus(); // a game saved on the day it ended shows its end again
             }
         }
         else{ // if player plays for the first time, skip loading step
             // Restart also saves, so the next launch finds the stat keys. isViewed itself is
             // written only by MarkViewed.
+            LoadAllItems(); // so that Restart can confiscate every item
             Restart();
         }
     }
@@ -204,9 +204,9 @@ public class WriteToFile : MonoBehaviour
         PlayerPrefs.SetInt("skipChance", daySkipCounter);
 
         dateTime = DateTime.Now; // get current time while user exiting the game
-        // The save time is stored as an OLE Automation date. RecoverSkipChance compares against it
-        // after the next load.
-        PlayerPrefs.SetFloat("dateTime", (float)dateTime.ToOADate());
+        // The save time is stored in whole ticks, as a float would round it by minutes.
+        // RecoverSkipChance compares against it after the next load.
+        PlayerPrefs.SetString("saveTime", dateTime.Ticks.ToString());
 
         SaveActiveItems();
     }
@@ -275,7 +275,8 @@ public class WriteToFile : MonoBehaviour
         
         daySkipCounter = PlayerPrefs.GetInt("skipChance");
 
-        dateTime = DateTime.FromOADate(PlayerPrefs.GetFloat("dateTime"));
+        // a save from before saveTime holds only the float OLE Automation date
+        dateTime = PlayerPrefs.HasKey("saveTime") ? new DateTime(long.Parse(PlayerPrefs.GetString("saveTime"))) : DateTime.FromOADate(PlayerPrefs.GetFloat("dateTime"));
 
         GetActiveItems();
     }
@@ -381,7 +382,7 @@ public class WriteToFile : MonoBehaviour
                 Debug.Log("The warden find you suspicious and discovered your plot!");
                 logTxt.text += "由于庇护所不够牢靠漏了雨，你发现之前辛辛苦苦收集的造船的材料，包括工具都霉烂变软无法使用，前功尽弃！";
 
-                if (UnityEngine.Random.Range(0,3) < 3){
+                if (UnityEngine.Random.Range(0,3) < 2){ // 2 in 3
                     noah.mood -= 50;
                     Debug.Log("You were beaten as a punishment for your disobedience.");
                     logTxt.text += "\n逃生唯一的希望和自己多日的心血就这么毁于一旦，你备受打击大哭一场，心情值-50";

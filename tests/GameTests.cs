@@ -157,11 +157,18 @@ public class GameTests : IDisposable
         Assert.Empty(game.activeItems);
         Assert.Equal(60, game.noah.progress);
 
-        Activate(game, game.hammer);
         game.noah.eq = 0;
-        game.RoomInspec();
-        Assert.False(game.hammer.isActive);
-        Assert.Equal((0, 30), (game.noah.progress, game.noah.mood));
+        bool beaten = false, spared = false;
+        for (int i = 0; i < 100 && !(beaten && spared); i++){
+            Activate(game, game.hammer);
+            (game.noah.progress, game.noah.mood) = (60, 80);
+            game.RoomInspec();
+            Assert.False(game.hammer.isActive);
+            Assert.Equal(0, game.noah.progress);
+            beaten |= game.noah.mood == 30;
+            spared |= game.noah.mood == 80;
+        }
+        Assert.True(beaten && spared);
     }
 
     [Fact]
@@ -329,7 +336,7 @@ public class GameTests : IDisposable
     {
         Scene.Build().MarkViewed();
         PlayerPrefs.SetInt("skipChance", 2);
-        PlayerPrefs.SetFloat("dateTime", (float)DateTime.Now.AddHours(-3.5).ToOADate());
+        PlayerPrefs.SetString("saveTime", DateTime.Now.AddHours(-3.5).Ticks.ToString());
         Assert.Equal(5, Scene.Build().daySkipCounter);
     }
 }
