@@ -31,13 +31,6 @@ public class GameTests : IDisposable
         }
     }
 
-    // a game saved after the intro was read, launched again
-    static WriteToFile Loaded()
-    {
-        Scene.Build().MarkViewed();
-        return Scene.Build();
-    }
-
     static int Number(string log, string label)
     {
         Match match = Regex.Match(log, label + "(\\d+)");
@@ -226,7 +219,8 @@ public class GameTests : IDisposable
     [Fact]
     public void RestartBringsBackTheStartWithNoItem()
     {
-        WriteToFile game = Loaded();
+        Scene.Build().MarkViewed();
+        WriteToFile game = Scene.Build(); // launched again after the intro was read
         Activate(game, game.knife);
         game.noah.progress = 70;
         game.daySkipCounter = 3;
