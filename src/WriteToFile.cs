@@ -177,7 +177,7 @@ public class WriteToFile : MonoBehaviour
             CheckStatus();
         }
         else{
-            skipDayAd.gameObject.SetActive(true);
+            skipDayAd.SetActive(true);
         }
     }
 
