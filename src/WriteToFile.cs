@@ -321,7 +321,7 @@ public class WriteToFile : MonoBehaviour
     public void RoomInspec() // routine inspection by the warden
     {
         bool found = false;
-        String name = string.Empty;
+        string name = string.Empty;
 
         logTxt.text += "\n这些天连续下雨，今天，你发现你的有些东西开始发霉了！";
         
@@ -495,13 +495,11 @@ public class WriteToFile : MonoBehaviour
 
     public void Forest(){
         noah.chance--;
-        int hp = 0; int mood = 0; int strength = 0;
-        
-        hp = UnityEngine.Random.Range(0, 15);
+        int hp = UnityEngine.Random.Range(0, 15);
         // With an exclusive upper bound, mood lies in 0 to hp-1, and Range(0,0) returns 0. So a
         // beast (mood > 8) needs hp of at least 10.
-        mood = UnityEngine.Random.Range(0, hp);
-        strength = UnityEngine.Random.Range(0, 8);
+        int mood = UnityEngine.Random.Range(0, hp);
+        int strength = UnityEngine.Random.Range(0, 8);
 
         logTxt.text += "\n小申选择前往森林探险。";
         if (mood > 8){
@@ -561,12 +559,11 @@ public class WriteToFile : MonoBehaviour
 
     public void Coast(){
         int result = UnityEngine.Random.Range(1, 101); // generate a random number from 1 to 100
-        int rate = 0;
         // Results 99 and 100 give 2 in 100 odds of seeing a ship. The rate roll of 60 or more then
         // succeeds 40 times in 100.
         if (result >= 99){
             logTxt.text += "\n这天，小申和往常一样来到浅滩散步。他突然发现远处有个黑点！";
-            rate = UnityEngine.Random.Range(0, 100);
+            int rate = UnityEngine.Random.Range(0, 100);
             if (rate >= 60){
                 logTxt.text += "\n那黑点越来越大，原来是船！小申找来火把，成功引起了船上人的注意！(progress +100)";
                 noah.progress += 100;
