@@ -1,4 +1,4 @@
-// One test a job of shared/JOBS.md, then the rules and branches those jobs rest on, all through
+// One test for each thing the game offers, then the rules and branches those rest on, all through
 // the scene that example/ builds. Each test has its own save folder; one class, so they run one at
 // a time.
 using System;
